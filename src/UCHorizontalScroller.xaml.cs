@@ -23,6 +23,7 @@ namespace COMMUNITY_Controls
                 if (this._Text != value)
                 {
                     this._Text = value;
+                    this.SetValue(UCHorizontalScroller.TextProperty, value);
                 }
             }
         }
