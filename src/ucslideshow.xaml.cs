@@ -945,10 +945,7 @@ namespace COMMUNITY_Controls
                                     }
                                     else
                                     {
-                                        // The upper bound is exclusive, so the first pick after a
-                                        // reset never returns the last index; it is drawn from
-                                        // 0..Count-2.
-                                        idx = new Random().Next(0, LSTmediafiles.Count - 1);
+                                        idx = new Random().Next(0, LSTmediafiles.Count);
                                     }
                                     // add the new index to the
                                     Array.Resize(ref aryFilesUsed, idxused + 1);
