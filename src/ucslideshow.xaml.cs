@@ -498,9 +498,9 @@ namespace COMMUNITY_Controls
             {
                 MYtimer.Stop();
                 Mytimeractive.Stop();
+                SavedFileChangedTimer.Stop();
                 MYtimer.Tick -= new EventHandler(this.MYtimer_Tick);
                 Mytimeractive.Tick -= new EventHandler(this.Mytimeractive_Tick);
-                // SavedFileChangedTimer is not stopped here; only its handler is removed.
                 SavedFileChangedTimer.Tick -= new EventHandler(SavedFileChangedTimer_Tick);
 
                 HandlersAdded = false;
