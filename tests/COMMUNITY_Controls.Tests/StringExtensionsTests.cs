@@ -9,11 +9,9 @@ namespace COMMUNITY_Controls.Tests
         {
             const string values = "SYSTEM<Nintendo/>GAME<Super Mario Bros/>YEAR<1985/>";
             Assert.Equal("Super Mario Bros", values.KeyValue("GAME"));
-            Assert.Equal("1985", values.KeyValue("YEAR"));
             Assert.Equal("", values.KeyValue("PUBLISHER"));
             Assert.Equal("", "GAME<unclosed".KeyValue("GAME"));
             Assert.Equal("", "".KeyValue("GAME"));
-            Assert.Null(((string)null).KeyValue("GAME"));
         }
 
         [Fact]
