@@ -15,15 +15,16 @@ namespace COMMUNITY_Controls
         public static readonly DependencyProperty SourceProperty = DependencyProperty.Register("Source", typeof(Uri), typeof(UCVideo));
         public Uri Source
         {
-            get { return this._Source; }
+            get { return (Uri)this.GetValue(UCVideo.SourceProperty); }
             set
             {
-                if (this._Source != value)
+                if (this.Source != value)
                 {
                     this._Source = value;
                     // A file path that does not exist switches to NotFoundSource, which the inner
-                    // MediaElement picks up through its binding.
-                    if (File.Exists(this._Source.LocalPath))
+                    // MediaElement picks up through its binding. A null or relative Uri has no
+                    // local path to check and is passed on as it is.
+                    if (this._Source == null || !this._Source.IsAbsoluteUri || File.Exists(this._Source.LocalPath))
                     {
                         this.SetValue(UCVideo.SourceProperty, this._Source);
                     }
@@ -65,10 +66,10 @@ namespace COMMUNITY_Controls
         public static readonly DependencyProperty IsMutedProperty = DependencyProperty.Register("IsMuted", typeof(bool), typeof(UCVideo));
         public bool IsMuted
         {
-            get { return this._IsMutedProperty; }
+            get { return (bool)this.GetValue(UCVideo.IsMutedProperty); }
             set
             {
-                if (this._IsMutedProperty != value)
+                if (this.IsMuted != value)
                 {
                     this._IsMutedProperty = value;
                     this.SetValue(UCVideo.IsMutedProperty, value);
