@@ -14,13 +14,13 @@ namespace COMMUNITY_Controls
     {
         #region "Properties"
 
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(UCHorizontalScroller));
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(UCHorizontalScroller), new PropertyMetadata(""));
         public string Text
         {
-            get { return this._Text; }
+            get { return (string)this.GetValue(UCHorizontalScroller.TextProperty); }
             set
             {
-                if (this._Text != value)
+                if (this.Text != value)
                 {
                     this._Text = value;
                     this.SetValue(UCHorizontalScroller.TextProperty, value);
