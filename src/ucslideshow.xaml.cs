@@ -597,7 +597,15 @@ namespace COMMUNITY_Controls
                             // after it has been rewritten since the last read.
                             if (hold != LastModifiedDateTime)
                             {
-                                retval = File.ReadAllText(RememberedFile);
+                                try
+                                {
+                                    retval = File.ReadAllText(RememberedFile);
+                                }
+                                catch (IOException)
+                                {
+                                    // A file still being written elsewhere is read on a later tick.
+                                    return;
+                                }
                                 retval = Path.GetFileName(retval);
                                 retval = this.GetCurrentPath() + "\\" + retval;
                                 this.SelectedSlideshowMediaFile = retval;
