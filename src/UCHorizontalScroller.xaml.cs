@@ -111,6 +111,20 @@ namespace COMMUNITY_Controls
             this.MYtimer.Start();
         }
 
+        /// <summary>
+        /// The running timer holds the control through the dispatcher, so it only runs while the
+        /// control is in the tree.
+        /// </summary>
+        private void HorizontalScroller_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.MYtimer.Start();
+        }
+
+        private void HorizontalScroller_Unloaded(object sender, RoutedEventArgs e)
+        {
+            this.MYtimer.Stop();
+        }
+
         private void ResetText()
         {
             // In fit mode the text shows at once at the left edge; in loop mode it waits hidden
@@ -196,6 +210,10 @@ namespace COMMUNITY_Controls
                     if (!this.ScrollOnlyIfTextTooBig)
                     {
                         this.animText.RepeatBehavior = RepeatBehavior.Forever;
+                    }
+                    else
+                    {
+                        this.animText.RepeatBehavior = new RepeatBehavior(1);
                     }
 
                     this.TextToScrollPosition.BeginAnimation(TranslateTransform.XProperty, this.animText);
