@@ -16,12 +16,10 @@ namespace COMMUNITY_Controls
         public static string ScrubInvalidCharactersFromString(string sValueIn)
         {
             string sTemp = sValueIn;
-            string sDblQuote = "\"".ToString();
-            string sSglQuote = "'".ToString();
 
-            sTemp = sTemp.Replace("\\", "_").Replace("/", "_").Replace(":", "_").Replace("*", "_").Replace("?", "_").Replace(sDblQuote, "_").Replace("<", "_").Replace(">", "_").Replace("|", "_");
+            sTemp = sTemp.Replace("\\", "_").Replace("/", "_").Replace(":", "_").Replace("*", "_").Replace("?", "_").Replace("\"", "_").Replace("<", "_").Replace(">", "_").Replace("|", "_");
             // Single quotes are also replaced, although Windows allows them in file names.
-            return sTemp.Replace(sSglQuote, "_");
+            return sTemp.Replace("'", "_");
         }
 
         public static string ConvertUriToLocal(string uripath)
@@ -65,8 +63,7 @@ namespace COMMUNITY_Controls
                     // found, in that order of preference.
                     if (idx > 0)
                     {
-                        int hold3 = hold2.Length;
-                        string hold21 = uripath.Right(hold3 - idx);
+                        string hold21 = uripath.Right(hold2.Length - idx);
 
                         retVal = hold + hold21;
                         // Forward slashes become backslashes so the result is a Windows path.

@@ -68,8 +68,7 @@ namespace COMMUNITY_Controls
                 // Any failure gives an empty string rather than an exception.
                 returnstr = "";
             }
-            str = returnstr;
-            return str;
+            return returnstr;
         }
     }
 }

@@ -1072,7 +1072,7 @@ namespace COMMUNITY_Controls
                     string filename = Path.GetFileName(PassthruSelectedSlideshowMediaFile_InternalProperty);
                     // Only the file name from the passthru value is kept, and it is joined to the
                     // current media folder.
-                    SelectedSlideshowMediaFile = Path.Combine(new string[] { path, filename });
+                    SelectedSlideshowMediaFile = Path.Combine(path, filename);
                 }
             }
         }
@@ -1086,7 +1086,7 @@ namespace COMMUNITY_Controls
                     PassthruActiveSlideshowMediaFile_InternalProperty = PassthruActiveSlideshowMediaFileText.Text;
                     string path = GetCurrentPath();
                     string filename = Path.GetFileName(PassthruActiveSlideshowMediaFile_InternalProperty);
-                    ActiveSlideshowMediaFile = Path.Combine(new string[] { path, filename });
+                    ActiveSlideshowMediaFile = Path.Combine(path, filename);
                 }
             }
         }
