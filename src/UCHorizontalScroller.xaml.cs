@@ -8,7 +8,7 @@ using System.Windows.Threading;
 
 namespace COMMUNITY_Controls
 {
-    /// <summary> Interaction logic for HorizontalScroller.xaml </summary>
+    /// <summary> Interaction logic for UCHorizontalScroller.xaml </summary>
     public partial class UCHorizontalScroller : UserControl
     {
         #region "Properties"

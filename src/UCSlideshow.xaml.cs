@@ -925,7 +925,7 @@ namespace COMMUNITY_Controls
                                 {
                                     int idxused = 0;
                                     int idx;
-                                    bool AntIDXreset = false;
+                                    bool ForceIDXreset = false;
                                     if (aryFilesUsed != null)
                                     {
                                         idxused = aryFilesUsed.Length;
@@ -940,7 +940,7 @@ namespace COMMUNITY_Controls
                                             int idx2 = Array.IndexOf(aryFilesUsed, idx);
                                             if (tries > 50)
                                             {
-                                                AntIDXreset = true;
+                                                ForceIDXreset = true;
                                                 idx = 0;
                                                 break;
                                             }
@@ -958,7 +958,7 @@ namespace COMMUNITY_Controls
                                     Array.Resize(ref aryFilesUsed, idxused + 1);
                                     aryFilesUsed[idxused] = idx;
                                     // Once every file has been used once, the list starts over.
-                                    if ((aryFilesUsed.Length == LSTmediafiles.Count || AntIDXreset == true) && aryFilesUsed != null)
+                                    if ((aryFilesUsed.Length == LSTmediafiles.Count || ForceIDXreset == true) && aryFilesUsed != null)
                                     {
                                         aryFilesUsed = null;
                                     }
@@ -998,9 +998,9 @@ namespace COMMUNITY_Controls
             }
         }
 
-        private string _KeyPressValueProperty = "";
+        private string _KeyPressValue = "";
 
-        private string _SelectedItemValueProperty = "";
+        private string _SelectedItemValue = "";
         /// <summary>
         /// A change of platform can change the media folder, so the list is rebuilt.
         /// </summary>
@@ -1036,15 +1036,15 @@ namespace COMMUNITY_Controls
         {
             get
             {
-                return _KeyPressValueProperty;
+                return _KeyPressValue;
             }
             set
             {
                 // Values set while the trigger is not KeyPress are dropped, and the dependency
                 // property is left unchanged.
-                if ((_KeyPressValueProperty != value) && (FileSelectionTriggeredBy == FileSelectionVia.KeyPress))
+                if ((_KeyPressValue != value) && (FileSelectionTriggeredBy == FileSelectionVia.KeyPress))
                 {
-                    _KeyPressValueProperty = value;
+                    _KeyPressValue = value;
                     this.SetValue(KeyPressValueProperty, value);
                 }
             }

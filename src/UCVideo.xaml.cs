@@ -70,7 +70,7 @@ namespace COMMUNITY_Controls
             {
                 if (this.IsMuted != value)
                 {
-                    this._IsMutedProperty = value;
+                    this._IsMuted = value;
                     this.SetValue(UCVideo.IsMutedProperty, value);
                 }
             }
@@ -81,7 +81,7 @@ namespace COMMUNITY_Controls
         private Uri _Source;
         private Uri _NotFoundSource;
         private System.Windows.Media.Stretch _Stretch;
-        private bool _IsMutedProperty;
+        private bool _IsMuted;
         #endregion
         #region "Methods"
         public UCVideo()
